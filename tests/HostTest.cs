@@ -1,0 +1,103 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Act.Shared.Collections;
+using Act.UI;
+using Act.UI.Core;
+using NoAssociatedContacts;
+
+namespace NoAssociatedContacts.Tests
+{
+    /// <summary>
+    /// Plays the host for one test: a new application on its own database file, with the plug-in
+    /// loaded as the host loads it.
+    /// </summary>
+    public abstract class HostTest : IDisposable
+    {
+        private readonly string _databaseFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+
+        protected readonly ActApplication App = new ActApplication();
+
+        protected HostTest()
+        {
+            // The delete flags are static and live as long as the host's process; each test is a
+            // new host process.
+            NoAssociatedContactsPlugin.ShowDeleteCompany = false;
+            NoAssociatedContactsPlugin.ShowDeleteGroup = false;
+            NoAssociatedContactsPlugin.ShowDeleteOpp = false;
+            new NoAssociatedContactsPlugin().OnLoad(App);
+        }
+
+        protected void LogOn(bool allowDelete = true)
+        {
+            App.LogOn(_databaseFile, allowDelete);
+        }
+
+        /// <summary>Adds a row; its first value, the record's ID, is returned.</summary>
+        protected Guid Insert(string table, params object[] values)
+        {
+            App.ActFramework.Query("INSERT INTO " + table + " VALUES (" +
+                string.Join(", ", values.Select((v, i) => "@p" + i)) + ")", values);
+            return (Guid)values[0];
+        }
+
+        protected Guid Insert(string table, string name, params object[] values)
+        {
+            return Insert(table, new object[] { Guid.NewGuid(), name }.Concat(values).ToArray());
+        }
+
+        /// <summary>The commands on the toolbar of the view class given.</summary>
+        protected string[] Toolbar(string view)
+        {
+            return App.Explorer.CommandBarCollection[view].ControlCollection.Select(c => c.Command).ToArray();
+        }
+
+        protected static string Command(string tool)
+        {
+            return AppInfo.ButtonURIDomain + "://" + AppInfo.ButtonToolname + "/Tools/" + tool;
+        }
+
+        /// <summary>Clicks the plug-in's button on the current view's toolbar.</summary>
+        protected void Click(string tool)
+        {
+            var toolBar = App.CurrentView.GetCommandBarCollection()[0];
+            ((CommandBarButton)toolBar.ControlCollection[Command(tool)]).PerformClick();
+        }
+
+        protected static string[] Names(EntityList list)
+        {
+            return list.Select(entity => entity.Name).OrderBy(name => name).ToArray();
+        }
+
+        protected string[] Rows(string table, string nameColumn)
+        {
+            return App.ActFramework.Query("SELECT " + nameColumn + " FROM " + table + " ORDER BY 1")
+                .Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
+        }
+
+        /// <summary>Closes the next form that opens, such as a message box, and counts it.</summary>
+        protected int ClosedDialogs;
+
+        protected void CloseNextDialog()
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    timer.Stop();
+                    ClosedDialogs++;
+                    form.Close();
+                }
+            };
+            timer.Start();
+        }
+
+        public void Dispose()
+        {
+            File.Delete(_databaseFile);
+        }
+    }
+}
