@@ -37,12 +37,17 @@ namespace Act.Framework
         public OpportunityManager Opportunities { get; }
         public LookupManager Lookups { get; } = new LookupManager();
 
-        /// <summary>Opens the database file, making its tables when they are missing.</summary>
         public void LogOn(string databaseFile, bool allowDelete)
+        {
+            OpenDatabase(databaseFile);
+            CurrentUser = new ActUser { AllowDelete = allowDelete };
+        }
+
+        /// <summary>Opens the database file, making its tables when they are missing.</summary>
+        public void OpenDatabase(string databaseFile)
         {
             _connectionString = "Data Source=" + databaseFile + ";BinaryGUID=False";
             CurrentACTOLEDB2 = "Provider=ACTOLEDB2;Data Source=" + databaseFile + ";Connect Timeout=30";
-            CurrentUser = new ActUser { AllowDelete = allowDelete };
             using (var schema = new StreamReader(typeof(ActFramework).Assembly.GetManifestResourceStream("schema.sql")))
             {
                 Query(schema.ReadToEnd());
