@@ -54,7 +54,7 @@ namespace Act.Framework
             }
         }
 
-        /// <summary>Runs one statement with its values as parameters @p0, @p1 ….</summary>
+        /// <summary>Runs SQL with its values as parameters @p0, @p1 …; a SELECT's rows come back.</summary>
         public DataTable Query(string sql, params object[] values)
         {
             using (var connection = new SqliteConnection(_connectionString))
@@ -89,7 +89,6 @@ namespace Act.Framework
 
             return list;
         }
-
     }
 
     public class ActUser
