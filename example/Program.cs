@@ -100,8 +100,7 @@ namespace Example
         {
             var id = Guid.NewGuid();
             var row = values[0] is string ? new object[] { id }.Concat(values).ToArray() : values;
-            App.ActFramework.Query("INSERT INTO " + table + " VALUES (" +
-                string.Join(", ", row.Select((v, i) => "@p" + i)) + ")", row);
+            App.ActFramework.Insert(table, row);
             return (Guid)row[0];
         }
     }

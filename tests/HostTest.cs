@@ -38,8 +38,7 @@ namespace NoAssociatedContacts.Tests
         /// <summary>Adds a row; its first value, the record's ID, is returned.</summary>
         protected Guid Insert(string table, params object[] values)
         {
-            App.ActFramework.Query("INSERT INTO " + table + " VALUES (" +
-                string.Join(", ", values.Select((v, i) => "@p" + i)) + ")", values);
+            App.ActFramework.Insert(table, values);
             return (Guid)values[0];
         }
 

@@ -76,6 +76,12 @@ namespace Act.Framework
             }
         }
 
+        /// <summary>Adds a row: its values, in the table's column order, go in as parameters.</summary>
+        public void Insert(string table, params object[] values)
+        {
+            Query("INSERT INTO " + table + " VALUES (" + string.Join(", ", values.Select((v, i) => "@p" + i)) + ")", values);
+        }
+
         /// <summary>Reads entities of one kind; the SQL selects the key, then the name.</summary>
         internal TList Read<TEntity, TList>(string sql, params object[] values)
             where TEntity : Entity, new()
