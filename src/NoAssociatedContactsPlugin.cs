@@ -68,6 +68,7 @@ namespace NoAssociatedContacts
         /// </summary>
         public void OnUnLoad()
         {
+            _oleDbManager?.Dispose();
         }
 
         /// <summary>
@@ -215,11 +216,12 @@ namespace NoAssociatedContacts
 
         private void ACTAPP_BeforeLogoff(object sender, EventArgs e)
         {
-            // Detaches the company button from the Tools entry of the "Connected Menus" bar before
-            // the session ends.
+            // Detaches the company button from the Tools entry of the "Connected Menus" bar and
+            // closes the database connection before the session ends.
             ACTAPP.Explorer.CommandBarCollection["Connected Menus"]
                 .ControlCollection["act-ui://com.act/application/menu/tools"]
                 .RemoveSubItem(menuButtonCompany);
+            _oleDbManager?.Dispose();
         }
 
         /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using Act.Shared.Collections;
 using Act.UI;
@@ -74,6 +76,20 @@ namespace NoAssociatedContacts.Tests
         {
             return App.ActFramework.Query("SELECT " + nameColumn + " FROM " + table + " ORDER BY 1")
                 .Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
+        }
+
+        [DllImport("libc")]
+        private static extern int readlink(string path, byte[] buffer, int size);
+
+        /// <summary>Whether this process still holds the database file open.</summary>
+        protected bool DatabaseFileIsOpen()
+        {
+            var buffer = new byte[4096];
+            return Directory.GetFiles("/proc/self/fd").Any(fd =>
+            {
+                var length = readlink(fd, buffer, buffer.Length);
+                return length > 0 && Encoding.UTF8.GetString(buffer, 0, length).EndsWith(Path.GetFileName(_databaseFile));
+            });
         }
 
         /// <summary>Closes the next form that opens, such as a message box, and counts it.</summary>

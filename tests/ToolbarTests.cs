@@ -72,12 +72,14 @@ namespace NoAssociatedContacts.Tests
         }
 
         [Fact]
-        public void LogoffDetachesTheCompanyButtonWithoutFailing()
+        public void LogoffDetachesTheCompanyButtonWithoutFailingAndClosesTheDatabase()
         {
             LogOn();
             App.ShowView(new CompanyListView());
+            Assert.True(DatabaseFileIsOpen());
 
             Assert.Null(Record.Exception(() => App.LogOff()));
+            Assert.False(DatabaseFileIsOpen());
         }
     }
 }
