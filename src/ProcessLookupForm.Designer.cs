@@ -48,7 +48,7 @@ namespace NoAssociatedContacts
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Loading...";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ProcessLookupForm_FormClosing);
-            this.Load += new System.EventHandler(this.LoadingForm_Load);
+            this.Load += new System.EventHandler(this.ProcessLookupForm_Load);
             this.ResumeLayout(false);
         }
 

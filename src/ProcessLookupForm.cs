@@ -39,7 +39,7 @@ namespace NoAssociatedContacts
         /// Runs the scan on a BackgroundWorker so the dialog stays responsive and Cancel can be
         /// clicked.
         /// </summary>
-        private void LoadingForm_Load(object sender, EventArgs e)
+        private void ProcessLookupForm_Load(object sender, EventArgs e)
         {
             LoadStrings();
 
