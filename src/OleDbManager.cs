@@ -60,9 +60,7 @@ namespace NoAssociatedContacts
                 // names do not affect it.
                 ModifyTablesForOleDb(dataSet);
 
-                var obj = dataSet.Tables[0].AsEnumerable().Select(x => x.Field<Guid>(0))?.ToList();
-
-                return obj;
+                return dataSet.Tables[0].AsEnumerable().Select(x => x.Field<Guid>(0)).ToList();
             }
         }
 
